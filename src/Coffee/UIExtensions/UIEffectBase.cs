@@ -5,6 +5,33 @@ using UnityEngine.UI;
 
 namespace Coffee.UIExtensions
 {
+    /// <summary>
+    /// Area for the effect.
+    /// </summary>
+    public enum EffectArea
+    {
+        RectTransform,
+        Fit,
+        Character,
+    }
+
+    /// <summary>
+    /// Base of the UI effects: a mesh effect that rebuilds its graphic's mesh when marked dirty.
+    /// </summary>
+    public abstract class UIEffectBase : BaseMeshEffect
+    {
+        // Reused between rebuilds; each effect empties it when done.
+        protected static readonly List<UIVertex> tempVerts = new List<UIVertex>();
+
+        /// <summary>
+        /// Marks the graphic's vertices dirty, so its mesh is rebuilt through ModifyMesh.
+        /// </summary>
+        protected void SetDirty()
+        {
+            graphic.SetVerticesDirty();
+        }
+    }
+
     public static class EffectAreaExtensions
     {
         /// <summary>
