@@ -24,6 +24,8 @@ namespace UnityEngine
             Time.deltaTime = delta * Time.timeScale;
             scaledClock += Time.deltaTime;
             var behaviours = objects.SelectMany(o => o.components).OfType<MonoBehaviour>().ToList();
+            // A coroutine started during this frame's Start or Update resumes from the next frame.
+            var waiting = routines.ToList();
             foreach (var b in behaviours.Where(b => b.isActiveAndEnabled && !b.started))
             {
                 b.started = true;
@@ -31,7 +33,7 @@ namespace UnityEngine
             }
             foreach (var b in behaviours.Where(b => b.started && b.isActiveAndEnabled))
                 Call(b, "Update");
-            foreach (var r in routines.ToList())
+            foreach (var r in waiting)
                 if (!r.dead && scaledClock + 1e-6 >= r.wakeScaled && realClock + 1e-6 >= r.wakeReal)
                     r.Step();
             Input.buttonDown = -1;
@@ -111,7 +113,7 @@ namespace UnityEngine
         public static void Destroy(Object o)
         {
             var go = o as GameObject;
-            if (go == null)
+            if (go is null)
             {
                 var c = (Component)o;
                 if (c.gameObject.activeInHierarchy)

@@ -26,6 +26,7 @@ public class GameTests
     {
         var gameOver = EndRound(1);
         gameOver.DoGameOver();
+        Ads.DisposeInterstitialAd();
         Assert.False(gameOver.homeButton.activeSelf);
         Assert.Equal(1, Stats()["play_end"]);
         Assert.Equal(1, Stats()["plays_total"]);
