@@ -66,12 +66,21 @@ namespace AudienceNetwork
         public void Register(GameObject gameObject) { callbackObject = gameObject; }
         public void Dispose() { disposed = true; }
 
-        protected static void Fire(Action callback) { if (callback != null) callback(); }
+        /// <summary>Marks the ad shown and fires its show callbacks in order.</summary>
+        protected bool Show(params Action[] callbacks)
+        {
+            shown = true;
+            foreach (var callback in callbacks)
+                if (callback != null)
+                    callback();
+            return true;
+        }
 
         protected void Load(Action didLoad)
         {
             Debug.Log("AudienceNetwork: blank ad loaded for " + placementId);
-            Fire(didLoad);
+            if (didLoad != null)
+                didLoad();
         }
     }
 
@@ -82,8 +91,8 @@ namespace AudienceNetwork
 
         public AdView(string placementId, AdSize size) : base(placementId) { }
         public void LoadAd() { Load(AdViewDidLoad); }
-        public bool Show(AdPosition position) { shown = true; Fire(AdViewWillLogImpression); return true; }
-        public bool Show(double y) { shown = true; Fire(AdViewWillLogImpression); return true; }
+        public bool Show(AdPosition position) { return Show(AdViewWillLogImpression); }
+        public bool Show(double y) { return Show(AdViewWillLogImpression); }
     }
 
     public class RewardedVideoAd : Ad
@@ -94,14 +103,7 @@ namespace AudienceNetwork
         public RewardedVideoAd(string placementId) : base(placementId) { }
         public void LoadAd() { Load(RewardedVideoAdDidLoad); }
 
-        public bool Show()
-        {
-            shown = true;
-            Fire(rewardedVideoAdWillLogImpression);
-            Fire(rewardedVideoAdComplete);
-            Fire(RewardedVideoAdDidClose);
-            return true;
-        }
+        public bool Show() { return Show(rewardedVideoAdWillLogImpression, rewardedVideoAdComplete, RewardedVideoAdDidClose); }
     }
 
     public class InterstitialAd : Ad
@@ -112,11 +114,6 @@ namespace AudienceNetwork
         public InterstitialAd(string placementId) : base(placementId) { }
         public void LoadAd() { Load(InterstitialAdDidLoad); }
 
-        public bool Show()
-        {
-            shown = true;
-            Fire(InterstitialAdWillLogImpression);
-            return true;
-        }
+        public bool Show() { return Show(InterstitialAdWillLogImpression); }
     }
 }
