@@ -168,7 +168,7 @@ public class Ads : MonoBehaviour
         FBAds.LogPurchaseAvatarEvent(avatarIndex, price);
 
         source = "FB: ";
-        if (debug) Log("Logging " + source + " event 'PurchaseAvatar' " + parameters);
+        if (debug) Log("Logging " + source + " event 'PurchaseAvatar' " + string.Join(", ", parameters));
     }
 
 
@@ -182,7 +182,7 @@ public class Ads : MonoBehaviour
         FBAds.LogUserGetCoinsEvent(origin);
 
         source = "FB: ";
-        if (debug) Log("Logging " + source + " event 'UserGetCoins' " + parameters);
+        if (debug) Log("Logging " + source + " event 'UserGetCoins' " + string.Join(", ", parameters));
     }
 
 
@@ -196,7 +196,7 @@ public class Ads : MonoBehaviour
         FBAds.LogPlayGameModeEvent(numPlayers);
 
         source = "FB: ";
-        if (debug) Log("Logging " + source + " event 'PlayGameMode' " + parameters);
+        if (debug) Log("Logging " + source + " event 'PlayGameMode' " + string.Join(", ", parameters));
     }
 
     public static void LogReplayGameEvent(int numPlayers)
@@ -209,7 +209,7 @@ public class Ads : MonoBehaviour
         FBAds.LogReplayGameEvent(numPlayers);
 
         source = "FB: ";
-        if (debug) Log("Logging " + source + " event 'ReplayGame' " + parameters);
+        if (debug) Log("Logging " + source + " event 'ReplayGame' " + string.Join(", ", parameters));
     }
 
 

@@ -57,8 +57,7 @@ public class FBAds : MonoBehaviour {
 
 			string bannerPlacement = string.Empty;
 
-			// Only the Android placement is read, even on iPhone.
-			bannerPlacement = bannerPlacementAndroid;
+			bannerPlacement = Application.platform == RuntimePlatform.IPhonePlayer ? bannerPlacementiOS : bannerPlacementAndroid;
 
 			// An empty placement skips the request entirely, leaving the banner unloaded and
 			// ShowBannerAd a no-op.
@@ -145,7 +144,7 @@ public class FBAds : MonoBehaviour {
 
 			string rewardedVideoPlacement = string.Empty;
 
-			rewardedVideoPlacement = rewardedVideoPlacementAndroid;
+			rewardedVideoPlacement = Application.platform == RuntimePlatform.IPhonePlayer ? rewardedVideoPlacementiOS : rewardedVideoPlacementAndroid;
 
 			if (rewardedVideoPlacement == string.Empty) {
 				rewardedVideoLoadCompleted = false;
@@ -253,10 +252,11 @@ public class FBAds : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Any earlier interstitial reference is dropped before the new request, so
+	/// Any earlier interstitial is disposed and dropped before the new request, so
 	/// IsInterstitialAdLoaded stays false until this load succeeds.
 	/// </summary>
 	public static void LoadInterstitialAd(UnityAction callbackLoadedOK = null, UnityAction callbackLoadedKO = null) {
+		if (interstitialAd != null) interstitialAd.Dispose();
 		interstitialAd = null;
 		interstitialAdLoaded = false;
 
@@ -264,7 +264,7 @@ public class FBAds : MonoBehaviour {
 			if (debug) Debug.Log("Loading interstitial");
 			string interstitialPlacement = string.Empty;
 
-			interstitialPlacement = interstitialPlacementAndroid;
+			interstitialPlacement = Application.platform == RuntimePlatform.IPhonePlayer ? interstitialPlacementiOS : interstitialPlacementAndroid;
 
 			if (interstitialPlacement == string.Empty) {
 				interstitialAdLoaded = false;
@@ -396,28 +396,28 @@ public class FBAds : MonoBehaviour {
 		payload["avatarIndex"] = avatarIndex;
 		payload["price"] = price;
 		FB.LogAppEvent("PurchaseAvatar", null, payload);
-        if (FBAds.debug) Debug.Log("Logging FB event 'PurchaseAvatar' " + payload.ToString());
+        if (FBAds.debug) Debug.Log("Logging FB event 'PurchaseAvatar' " + string.Join(", ", payload));
 	}
 
 	public static void LogUserGetCoinsEvent(string origin) {
 		var payload = new Dictionary<string, object>();
 		payload["origin"] = origin;
 		FB.LogAppEvent("UserGetCoins", null, payload);
-        if (FBAds.debug) Debug.Log("Logging FB event 'UserGetCoins' " + payload.ToString());
+        if (FBAds.debug) Debug.Log("Logging FB event 'UserGetCoins' " + string.Join(", ", payload));
 	}
 
 	public static void LogPlayGameModeEvent(int numPlayers) {
 		var payload = new Dictionary<string, object>();
 		payload["numPlayers"] = numPlayers;
 		FB.LogAppEvent("PlayGameMode", null, payload);
-        if (FBAds.debug) Debug.Log("Logging FB event 'PlayGameMode' " + payload.ToString());
+        if (FBAds.debug) Debug.Log("Logging FB event 'PlayGameMode' " + string.Join(", ", payload));
 	}
 
 	public static void LogReplayGameEvent(int numPlayers) {
 		var payload = new Dictionary<string, object>();
 		payload["numPlayers"] = numPlayers;
 		FB.LogAppEvent("ReplayGame", null, payload);
-        if (FBAds.debug) Debug.Log("Logging FB event 'ReplayGame' " + payload.ToString());
+        if (FBAds.debug) Debug.Log("Logging FB event 'ReplayGame' " + string.Join(", ", payload));
 	}
 
 }

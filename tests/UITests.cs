@@ -105,7 +105,10 @@ public class UITests
         var captured = new GameObject("Captured", typeof(RectTransform), typeof(UIEffectCapturedImage));
         captured.transform.SetParent(panel.transform, false);
         var anim = panel.GetComponent<Animator>();
+        // The panel opens from inactive.
+        panel.SetActive(false);
         demo.Open(anim);
+        Assert.True(panel.activeSelf);
         Assert.NotNull(captured.GetComponent<UIEffectCapturedImage>().texture);
         captured.GetComponent<UIEffectCapturedImage>().texture = null;
         demo.Close(anim);

@@ -28,7 +28,7 @@ namespace Coffee.UIExtensions
         {
             // The snapshot is taken before the panel becomes visible, so the panel opens on a
             // fresh capture.
-            anim.GetComponentInChildren<UIEffectCapturedImage>().Capture();
+            anim.GetComponentInChildren<UIEffectCapturedImage>(true).Capture();
             anim.gameObject.SetActive(true);
             anim.SetTrigger("Open");
         }
