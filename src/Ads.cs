@@ -97,9 +97,7 @@ public class Ads : MonoBehaviour
     {
         if (debug)
         {
-            string source = string.Empty;
-            source = "FB: ";
-            UnityEngine.Debug.Log(source + msg);
+            UnityEngine.Debug.Log("FB: " + msg);
         }
     }
 
@@ -148,16 +146,12 @@ public class Ads : MonoBehaviour
 
     public static void LogOpenAvatarPanelEvent()
     {
-        string source = string.Empty;
-
         FBAds.LogOpenAvatarPanelEvent();
 
-        source = "FB: ";
-        if (debug) Log("Logging " + source + " event 'OpenAvatarPanel'");
+        if (debug) Log("Logging FB:  event 'OpenAvatarPanel'");
     }
     public static void LogPurchaseAvatarEvent(int avatarIndex, int price)
     {
-        string source = string.Empty;
         // This dictionary only feeds the debug log; FBAds gets the raw values.
         var parameters = new Dictionary<string, object>();
         parameters["avatarIndex"] = avatarIndex;
@@ -167,49 +161,39 @@ public class Ads : MonoBehaviour
 
         FBAds.LogPurchaseAvatarEvent(avatarIndex, price);
 
-        source = "FB: ";
-        if (debug) Log("Logging " + source + " event 'PurchaseAvatar' " + string.Join(", ", parameters));
+        if (debug) Log("Logging FB:  event 'PurchaseAvatar' " + string.Join(", ", parameters));
     }
 
 
     public static void LogUserGetCoinsEvent(string origin)
     {
-        string source = string.Empty;
-
         var parameters = new Dictionary<string, object>();
         parameters["origin"] = origin;
 
         FBAds.LogUserGetCoinsEvent(origin);
 
-        source = "FB: ";
-        if (debug) Log("Logging " + source + " event 'UserGetCoins' " + string.Join(", ", parameters));
+        if (debug) Log("Logging FB:  event 'UserGetCoins' " + string.Join(", ", parameters));
     }
 
 
     public static void LogPlayGameModeEvent(int numPlayers)
     {
-        string source = string.Empty;
-
         var parameters = new Dictionary<string, object>();
         parameters["numPlayers"] = numPlayers;
 
         FBAds.LogPlayGameModeEvent(numPlayers);
 
-        source = "FB: ";
-        if (debug) Log("Logging " + source + " event 'PlayGameMode' " + string.Join(", ", parameters));
+        if (debug) Log("Logging FB:  event 'PlayGameMode' " + string.Join(", ", parameters));
     }
 
     public static void LogReplayGameEvent(int numPlayers)
     {
-        string source = string.Empty;
-
         var parameters = new Dictionary<string, object>();
         parameters["numPlayers"] = numPlayers;
 
         FBAds.LogReplayGameEvent(numPlayers);
 
-        source = "FB: ";
-        if (debug) Log("Logging " + source + " event 'ReplayGame' " + string.Join(", ", parameters));
+        if (debug) Log("Logging FB:  event 'ReplayGame' " + string.Join(", ", parameters));
     }
 
 

@@ -55,9 +55,7 @@ public class FBAds : MonoBehaviour {
 
 		if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer) {
 
-			string bannerPlacement = string.Empty;
-
-			bannerPlacement = Application.platform == RuntimePlatform.IPhonePlayer ? bannerPlacementiOS : bannerPlacementAndroid;
+			string bannerPlacement = Application.platform == RuntimePlatform.IPhonePlayer ? bannerPlacementiOS : bannerPlacementAndroid;
 
 			// An empty placement skips the request entirely, leaving the banner unloaded and
 			// ShowBannerAd a no-op.
@@ -142,9 +140,7 @@ public class FBAds : MonoBehaviour {
 
 		if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer) {
 
-			string rewardedVideoPlacement = string.Empty;
-
-			rewardedVideoPlacement = Application.platform == RuntimePlatform.IPhonePlayer ? rewardedVideoPlacementiOS : rewardedVideoPlacementAndroid;
+			string rewardedVideoPlacement = Application.platform == RuntimePlatform.IPhonePlayer ? rewardedVideoPlacementiOS : rewardedVideoPlacementAndroid;
 
 			if (rewardedVideoPlacement == string.Empty) {
 				rewardedVideoLoadCompleted = false;
@@ -262,9 +258,7 @@ public class FBAds : MonoBehaviour {
 
 		if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer) {
 			if (debug) Debug.Log("Loading interstitial");
-			string interstitialPlacement = string.Empty;
-
-			interstitialPlacement = Application.platform == RuntimePlatform.IPhonePlayer ? interstitialPlacementiOS : interstitialPlacementAndroid;
+			string interstitialPlacement = Application.platform == RuntimePlatform.IPhonePlayer ? interstitialPlacementiOS : interstitialPlacementAndroid;
 
 			if (interstitialPlacement == string.Empty) {
 				interstitialAdLoaded = false;
@@ -368,7 +362,6 @@ public class FBAds : MonoBehaviour {
 	/// </summary>
 	private static void OnFBInitComplete() {
 		FB.ActivateApp();
-		string s = string.Format("OnInitCompleteCalled IsLoggedIn='{0}' IsInitialized='{1}'", FB.IsLoggedIn, FB.IsInitialized);
 		if (AccessToken.CurrentAccessToken != null)
 			FBAds.Log("Social FB: " + AccessToken.CurrentAccessToken.ToString());
 		

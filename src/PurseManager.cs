@@ -357,14 +357,14 @@ public class PurseManager : MonoBehaviour
 
         for (int i = 0; i < coinsIterations; i++)
         {
-            GameObject giveCoinsObject = Instantiate(gcObject) as GameObject;
+            GameObject giveCoinsObject = Instantiate(gcObject);
             // The copy is parented to this panel, keeping its world position, then placed exactly
             // on the source.
             giveCoinsObject.transform.SetParent(this.gameObject.transform, true);
             giveCoinsObject.transform.position = gcObject.transform.position;
             giveCoinsObject.SetActive(true);
 
-            var aniTween = LeanTween.move(giveCoinsObject, coinsIcon.transform.position, 1.0f).setOnComplete(GameManager.PlaySoundCoin).setEaseOutExpo().setDestroyOnComplete(true);
+            LeanTween.move(giveCoinsObject, coinsIcon.transform.position, 1.0f).setOnComplete(GameManager.PlaySoundCoin).setEaseOutExpo().setDestroyOnComplete(true);
             LeanTween.scale(giveCoinsObject, new Vector3(1f, 1f, 1f), 1f).setEaseInOutBounce();
 
             yield return new WaitForSecondsRealtime(coinAnimationGap);

@@ -18,7 +18,6 @@ namespace Facebook.Unity
     public static class FB
     {
         public static bool IsInitialized { get; private set; }
-        public static bool IsLoggedIn { get { return false; } }
         /// <summary>Every event logged, in order.</summary>
         public static List<AppEvent> loggedEvents = new List<AppEvent>();
 
