@@ -365,7 +365,7 @@ public class PurseManager : MonoBehaviour
             giveCoinsObject.SetActive(true);
 
             LeanTween.move(giveCoinsObject, coinsIcon.transform.position, 1.0f).setOnComplete(GameManager.PlaySoundCoin).setEaseOutExpo().setDestroyOnComplete(true);
-            LeanTween.scale(giveCoinsObject, new Vector3(1f, 1f, 1f), 1f).setEaseInOutBounce();
+            LeanTween.scale(giveCoinsObject, Vector3.one, 1f).setEaseInOutBounce();
 
             yield return new WaitForSecondsRealtime(coinAnimationGap);
         }
