@@ -75,14 +75,14 @@ namespace Coffee.UIExtensions
 
             // Each Vector4 is clamped to 0..1 and packed into one float. Every vertex gets the
             // same pair: factor 1 in uv1.x and factor 2 in uv1.y.
-            var customFactor1 = new Vector2(Packer.ToFloat(m_CustomFactor1), Packer.ToFloat(m_CustomFactor2));
+            var packedFactors = new Vector2(Packer.ToFloat(m_CustomFactor1), Packer.ToFloat(m_CustomFactor2));
 
 
             for (var i = 0; i < tempVerts.Count; i++)
             {
                 vertex = tempVerts[i];
 
-                vertex.uv1 = customFactor1;
+                vertex.uv1 = packedFactors;
 
                 tempVerts[i] = vertex;
             }
